@@ -50,7 +50,7 @@ namespace BulkDataEditExample
                             setting.PageName, setting.ParagraphName, setting.ModuleSystemName, setting.FieldName, setting.FieldValue));
                     }
                     return 0;
-                case "update-paragraph" when options.Count > 1 && options.Skip(1).All(x => x.Contains('=')):
+                case "update-paragraph":
                     Console.WriteLine(BulkDataEditManager.UpdateModuleSettings(int.Parse(options[0]), Settings(options)));
                     return 0;
                 case "tasks":
@@ -67,7 +67,7 @@ namespace BulkDataEditExample
                             setting.FieldName, setting.FieldValue));
                     }
                     return 0;
-                case "update-task" when options.Count > 1 && options.Skip(1).All(x => x.Contains('=')):
+                case "update-task":
                     Console.WriteLine(BulkDataEditManager.UpdateScheduledTaskSettings(int.Parse(options[0]), Settings(options)));
                     return 0;
                 default:
@@ -95,8 +95,16 @@ namespace BulkDataEditExample
             return options[index + 1];
         }
 
+        /// <summary>
+        /// The NAME=VALUE pairs after the id; at least one is needed.
+        /// </summary>
         private static IEnumerable<ModuleSettings> Settings(List<string> options)
         {
+            if (options.Count < 2 || !options.Skip(1).All(x => x.Contains('=')))
+            {
+                throw new FormatException("NAME=VALUE pairs are needed");
+            }
+
             return options.Skip(1).Select(x => new ModuleSettings { FieldName = x.Substring(0, x.IndexOf('=')), FieldValue = x.Substring(x.IndexOf('=') + 1) }).ToList();
         }
     }
