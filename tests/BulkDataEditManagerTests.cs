@@ -106,17 +106,21 @@ namespace BulkDataEdit.Tests
         [Fact]
         public void GetAvailableScheduledTasks_ListsTasksByName()
         {
-            Assert.Equal(new[] { 3, 2, 1 }, BulkDataEditManager.GetAvailableScheduledTasks().Keys);
-            Assert.Equal("Clean up logs", BulkDataEditManager.GetAvailableScheduledTasks()[3]);
+            Dictionary<int, string> tasks = BulkDataEditManager.GetAvailableScheduledTasks();
+
+            Assert.Equal(new[] { 3, 2, 1 }, tasks.Keys);
+            Assert.Equal("Clean up logs", tasks[3]);
         }
 
         [Fact]
         public void GetScheduledTaskData_ListsParametersOfTasksWithSettings()
         {
+            List<ModuleSettings> rows = BulkDataEditManager.GetScheduledTaskData(false, 0);
+
             // Task 1 has empty settings and is left out.
             Assert.Equal(new[] { "2/Destination=/Files/Export", "2/Destination=/Files/Export", "3/DaysToKeep=30", "3/Folder=/Files/Logs", "3/Pattern=" },
-                Rows(BulkDataEditManager.GetScheduledTaskData(false, 0)));
-            Assert.Equal("Clean up logs", BulkDataEditManager.GetScheduledTaskData(false, 3).First().TaskName);
+                Rows(rows));
+            Assert.Equal("Clean up logs", rows.First(x => x.TaskId == 3).TaskName);
         }
 
         [Fact]
